@@ -20,22 +20,32 @@ namespace Nova.LCT.Message.Client
 
         public void WriteSenderData(string portName, byte senderIndex, uint address, byte[] data)
         {
-            Write(portName + "/" + senderIndex, address, data);
+            Write(SenderCard(portName, senderIndex), address, data);
         }
 
         public void WriteScannerData(string portName, byte senderIndex, byte portIndex, uint address, byte[] data)
         {
-            Write(portName + "/" + senderIndex + "/" + portIndex, address, data);
+            Write(ScannerCard(portName, senderIndex, portIndex), address, data);
         }
 
         public byte[] ReadSenderData(string portName, byte senderIndex, uint address, int length)
         {
-            return Read(portName + "/" + senderIndex, address, length);
+            return Read(SenderCard(portName, senderIndex), address, length);
         }
 
         public byte[] ReadScannerData(string portName, byte senderIndex, byte portIndex, uint address, int length)
         {
-            return Read(portName + "/" + senderIndex + "/" + portIndex, address, length);
+            return Read(ScannerCard(portName, senderIndex, portIndex), address, length);
+        }
+
+        private static string SenderCard(string portName, byte senderIndex)
+        {
+            return portName + "/" + senderIndex;
+        }
+
+        private static string ScannerCard(string portName, byte senderIndex, byte portIndex)
+        {
+            return SenderCard(portName, senderIndex) + "/" + portIndex;
         }
 
         private void Write(string card, uint address, byte[] data)
