@@ -15,16 +15,16 @@ namespace BaseDataManager.DataManager
         public ScanBoardCardVer GetScanBoardCardVer(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanBoardPosition)
         {
             ScanBoardCardVer boardCardVer = new ScanBoardCardVer();
-            if (GetSanBoardID(serverProxy, scanBoardPosition, boardCardVer))
+            if (GetScanBoardID(serverProxy, scanBoardPosition, boardCardVer))
             {
-                GetSanBoardFPGA(serverProxy, scanBoardPosition, boardCardVer);
+                GetScanBoardFPGA(serverProxy, scanBoardPosition, boardCardVer);
                 return boardCardVer;
             }
 
             return boardCardVer;
         }
 
-        private bool GetSanBoardID(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanBoardPosition, ScanBoardCardVer boardCardVer)
+        private bool GetScanBoardID(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanBoardPosition, ScanBoardCardVer boardCardVer)
         {
             byte[] dataID = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanBoardPosition, 0u, "", 2);
             if (dataID != null && dataID.Length == 2)
@@ -41,7 +41,7 @@ namespace BaseDataManager.DataManager
 
         }
 
-        private bool GetSanBoardFPGA(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanBoardPosition, ScanBoardCardVer boardCardVer)
+        private bool GetScanBoardFPGA(ILCTServerBaseProxy serverProxy, ScanBoardPositionNew scanBoardPosition, ScanBoardCardVer boardCardVer)
         {
             byte[] dataType = MarsDataSend.ReceiveCommandByScanner(serverProxy, scanBoardPosition,
                 0x02000209u, "",
@@ -112,14 +112,14 @@ namespace BaseDataManager.DataManager
         private string GetScanBoardNameByModuleID(int moduleID, string strRemark, int scanHardwareID)
         {
             ConfiginfoFile.ReadScanBordInfoFromFile(ConfiginfoFile.ProgramDataPath + "ScanBordInfo.xml", out var scanBordInfoList);
-            if (SameScanBordMouleID(moduleID))
+            if (SameScanBoardModuleID(moduleID))
             {
-                return GetScanBoardNameFromRemakInfo(strRemark);
+                return GetScanBoardNameFromRemarkInfo(strRemark);
             }
 
             if (scanBordInfoList == null || scanBordInfoList.Count == 0)
             {
-                return GetScanBoardNameFromRemakInfo(strRemark);
+                return GetScanBoardNameFromRemarkInfo(strRemark);
             }
             foreach (var scanBordInfo in scanBordInfoList)
             {
@@ -139,10 +139,10 @@ namespace BaseDataManager.DataManager
                 }
             }
 
-            return GetScanBoardNameFromRemakInfo(strRemark);
+            return GetScanBoardNameFromRemarkInfo(strRemark);
         }
 
-        private bool SameScanBordMouleID(int moduleID)
+        private bool SameScanBoardModuleID(int moduleID)
         {
             if (moduleID == 18000)
             {
@@ -152,7 +152,7 @@ namespace BaseDataManager.DataManager
             return false;
         }
 
-        private string GetScanBoardNameFromRemakInfo(string remark)
+        private string GetScanBoardNameFromRemarkInfo(string remark)
         {
             string name = "";
             if (string.IsNullOrEmpty(remark))
