@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using HardwareFunctionManager;
+using HardwareFunctionManager.Mode;
 using HardwareFunctionManager.Scanborad;
 using LCT.DataManager.CommonDataManager;
 using LCT.DataManager.CommonDataManager.Mode;
@@ -35,7 +38,7 @@ namespace BaseDataManager.DataManager
             SenderPortLinkAccessor dataReadHelper = new SenderPortLinkAccessor(_serverProxy);
             if (dataReadHelper.GetSenderPortStatusByCom(_portName, out var senderLinks) && senderLinks?.Count > 0)
             {
-                ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderLinks = new System.Collections.Generic.List<SenderLinkStatus>();
+                ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderLinks = new List<SenderLinkStatus>();
                 for (int i = 0; i < senderLinks.Count; i++)
                 {
                     var senderLinkStatus = new SenderLinkStatus();
@@ -74,7 +77,7 @@ namespace BaseDataManager.DataManager
             byte[] data = MarsDataSend.ReceiveCommandBySender(_serverProxy, scanBoardPosition, 0x02000000u, "", 512);
             if (data != null && data.Length != 0)
             {
-                System.Array.Copy(data, ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderTwoRegister, 512);
+                Array.Copy(data, ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderTwoRegister, 512);
                 if (ComPortData.Instance.ScanBoardInfo == null)
                     ComPortData.Instance.ScanBoardInfo = new ScanBoardData();
                 if (ComPortData.Instance.ScanBoardInfo.SenderInfo == null)
@@ -102,7 +105,7 @@ namespace BaseDataManager.DataManager
             byte[] data = MarsDataSend.ReceiveCommandByScanner(_serverProxy, scanBoardPosition, (uint)AddressMappingScanner.Scanner_ParamAddr, "", AddressMappingScanner.Scanner_ParamAddr_length);
             if (data != null && data.Length != 0)
             {
-                System.Array.Copy(data, ComPortData.Instance.ScanBoardInfo.ScanBoradTwoRegister, AddressMappingScanner.Scanner_ParamAddr_length);
+                Array.Copy(data, ComPortData.Instance.ScanBoardInfo.ScanBoradTwoRegister, AddressMappingScanner.Scanner_ParamAddr_length);
                 if (ComPortData.Instance.ScanBoardInfo == null)
                     ComPortData.Instance.ScanBoardInfo = new ScanBoardData();
                 ComPortData.Instance.ScanBoardInfo.SBRegistSuccess = true;
@@ -127,11 +130,11 @@ namespace BaseDataManager.DataManager
                 ComPortData.Instance.ScanBoardInfo = new ScanBoardData();
             if (ComPortData.Instance.ScanBoardInfo.SenderInfo == null)
                 ComPortData.Instance.ScanBoardInfo.SenderInfo = new SenderData();
-            ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderFunctionDic = new System.Collections.Generic.Dictionary<HardwareFunctionManager.Mode.SendFunction, bool>();
-            ComPortData.Instance.ScanBoardInfo.SenderInfo.SendersFunctionDic = new System.Collections.Generic.Dictionary<int, System.Collections.Generic.Dictionary<HardwareFunctionManager.Mode.SendFunction, bool>>();
+            ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderFunctionDic = new Dictionary<SendFunction, bool>();
+            ComPortData.Instance.ScanBoardInfo.SenderInfo.SendersFunctionDic = new Dictionary<int, Dictionary<SendFunction, bool>>();
             ComPortData.Instance.ScanBoardInfo.SenderInfo.CurPortName = portName;
             ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderCount = senderNum;
-            var function = new SenderFunctionList().GetSenderFunction(_serverProxy, portName, (byte)0, out var isSuccess);
+            var function = new SenderFunctionList().GetSenderFunction(_serverProxy, portName, 0, out var isSuccess);
             foreach (var item in function.Keys)
             {
                 if (ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderFunctionDic.ContainsKey(item))
@@ -164,7 +167,7 @@ namespace BaseDataManager.DataManager
             if (ComPortData.Instance.ScanBoardInfo.SenderInfo == null)
                 ComPortData.Instance.ScanBoardInfo.SenderInfo = new SenderData();
             if (ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderFunctionDic == null)
-                ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderFunctionDic = new System.Collections.Generic.Dictionary<HardwareFunctionManager.Mode.SendFunction, bool>();
+                ComPortData.Instance.ScanBoardInfo.SenderInfo.SenderFunctionDic = new Dictionary<SendFunction, bool>();
 
             foreach (var item in function.Keys)
             {
@@ -192,7 +195,7 @@ namespace BaseDataManager.DataManager
         {
             var scanFunctionList = new ScanFunctionList();
 
-            System.Collections.Generic.Dictionary<HardwareFunctionManager.Mode.ScanFunction, bool> function;
+            Dictionary<ScanFunction, bool> function;
             bool isSuccess = false;
             if (isDefault)
             {
@@ -206,7 +209,7 @@ namespace BaseDataManager.DataManager
             if (ComPortData.Instance.ScanBoardInfo == null)
                 ComPortData.Instance.ScanBoardInfo = new ScanBoardData();
             if (ComPortData.Instance.ScanBoardInfo.ScanFunctionDic == null)
-                ComPortData.Instance.ScanBoardInfo.ScanFunctionDic = new System.Collections.Generic.Dictionary<HardwareFunctionManager.Mode.ScanFunction, bool>();
+                ComPortData.Instance.ScanBoardInfo.ScanFunctionDic = new Dictionary<ScanFunction, bool>();
             foreach (var item in function?.Keys)
             {
                 if (ComPortData.Instance.ScanBoardInfo.ScanFunctionDic.ContainsKey(item))

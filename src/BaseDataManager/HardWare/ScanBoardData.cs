@@ -75,7 +75,7 @@ namespace BaseDataManager
             senderData.SenderLinksSuccess = SenderLinksSuccess;
             for (int i = 0; i < SenderLinks?.Count; i++)
             {
-                var senderLinkStatus = new LCT.DataManager.CommonDataManager.Mode.SenderLinkStatus();
+                var senderLinkStatus = new SenderLinkStatus();
                 SenderLinks[i].CopyTo(senderLinkStatus);
                 senderData.SenderLinks.Add(senderLinkStatus);
             }
